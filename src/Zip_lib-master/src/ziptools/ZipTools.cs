@@ -109,6 +109,40 @@ namespace WelteVia
         }
         public void doZipListFiles(String listFilesStr, String zipFile)
         {
+            if ((zipFile.Trim() == "") || (listFilesStr.Trim() == ""))
+            {
+                ZipErrCode = "ZIP001";
+                ZipErrText = "Invalid Prams, can't continue";
+                return;
+            }
+            String[] listFiles = listFilesStr.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (String tmpFName in listFiles)
+            {
+                if (!File.Exists(tmpFName))
+                {
+                    ZipErrCode = "ZIP002";
+                    ZipErrText = "Invalid InputFile, can't continue";
+                    return;
+                }
+            }
+            try
+            {
+                using (ZipArchive archive = ZipFile.Open(zipFile, ZipArchiveMode.Create))
+                {
+                    foreach (String tmpFName in listFiles)
+                    {
+                        archive.CreateEntryFromFile(tmpFName, Path.GetFileName(tmpFName));
+                    }
+                }
+                ZipErrCode = "ZIP000";
+                ZipErrText = "File zip successfully";
+            }
+            catch (Exception ex)
+            {
+                ZipErrCode = "ZIP003";
+                ZipErrText = "Can't zip file, error detail: " + ex.Message;
+                return ;
+            }
         }
     }
 }
