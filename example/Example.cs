@@ -1,6 +1,4 @@
 #:project ../src/Zip_lib-master/src/ziptools/ZipTools.csproj
-// The library's example: does a caller's part.
-// dotnet run example/Example.cs -- unzip|zip|ziplist <from> <to>
 using WelteVia;
 
 ZipTools tools = new ZipTools();

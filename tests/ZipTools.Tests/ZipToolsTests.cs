@@ -99,6 +99,8 @@ public class ZipToolsTests
         Assert.Equal("ZIP003", tools.getZipErrCode());
         tools.doZipListFiles(file, zip);
         Assert.Equal("ZIP003", tools.getZipErrCode());
+        tools.doUnzipFile(zip, Path.Combine(file, "out"));
+        Assert.Equal("UZIP003", tools.getZipErrCode());
         tools.doUnzipFile(zip, dir);
         Assert.Equal("UZIP004", tools.getZipErrCode());
     }

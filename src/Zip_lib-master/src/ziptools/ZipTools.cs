@@ -48,7 +48,13 @@ namespace WelteVia
             }
             if (!Directory.Exists(outputFolder))
             {
-                Directory.CreateDirectory(outputFolder);
+                try
+                {
+                    Directory.CreateDirectory(outputFolder);
+                }
+                catch (Exception)
+                {
+                }
             }
             if (Directory.Exists(outputFolder))
             {
@@ -115,7 +121,7 @@ namespace WelteVia
                 ZipErrText = "Invalid Prams, can't continue";
                 return;
             }
-            String[] listFiles = listFilesStr.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            String[] listFiles = listFilesStr.Split(';', StringSplitOptions.RemoveEmptyEntries);
             foreach (String tmpFName in listFiles)
             {
                 if (!File.Exists(tmpFName))
@@ -141,7 +147,6 @@ namespace WelteVia
             {
                 ZipErrCode = "ZIP003";
                 ZipErrText = "Can't zip file, error detail: " + ex.Message;
-                return ;
             }
         }
     }
